@@ -1,0 +1,11 @@
+using NaughtyAttributes;
+using UnityEngine;
+
+
+[ExecuteInEditMode]
+[RequireComponent(typeof(BaseGUIControl))]
+[DisallowMultipleComponent]
+public class GUICanvasesResolver : MonoBehaviour
+{
+
+}

@@ -1,0 +1,43 @@
+using UnityEngine;
+
+public class GameFieldEdgeCollider : MonoBehaviour
+{
+    [SerializeField] 
+    private EdgeCollider2D edgeCollider;
+    
+    private GameField gameField;
+
+    /// <summary>
+    /// Needs Init to have run first; otherwise gameField is null here.
+    /// </summary>
+    private void OnDisable()
+    {
+        gameField.OnGameFieldUpdate -= GameField_OnGameFieldUpdate;
+    }
+
+    public void Init(GameField gameField)
+    {
+        this.gameField = gameField;
+        gameField.OnGameFieldUpdate += GameField_OnGameFieldUpdate;
+    }
+    
+    /// <summary>
+    /// Treats the vertices as an ordered outline and repeats the first point at the end to close
+    /// the edge loop.
+    /// </summary>
+    private void GameField_OnGameFieldUpdate(Vector2[] verices, ushort[] triangles)
+    {
+        var path = new Vector2[verices.Length + 1];
+
+        for(int i = 0; i < verices.Length; i++)
+        {
+            // Same pixel-to-local mapping as GameFieldCollider: shift by half the pixel size, then
+            // divide by PPU.
+            var vectorToPut = (verices[i] - gameField.PixelSize / 2) / gameField.PPU;
+            path[i] = vectorToPut;
+        }
+        path[path.Length - 1] = path[0];
+
+        edgeCollider.points = path;
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Behaviour comes entirely from BaseGUIPopup.
+/// </summary>
+public class RateUsPopup : BaseGUIPopup
+{
+}
