@@ -1,3 +1,4 @@
+using CoreModule.Audio;
 using CoreModule.VibrationPlugin;
 using CoreModule.VibrationPlugin.DI;
 using DG.Tweening;

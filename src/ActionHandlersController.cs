@@ -1,3 +1,4 @@
+using CoreModule.Audio;
 using DG.Tweening;
 using System;
 using System.Collections.Generic;
@@ -159,8 +160,8 @@ public class ActionHandlersController : MonoBehaviour
         // the activation layers.
         var hit = Physics2D.Raycast(worldPoint, Vector2.zero, maxDistance: float.MaxValue, settings.ActivateHandleraLayerMask);
 
-        // Placement is refused while a level switch is in progress.
-        if (hit.collider != null && levelSwitcher.LevelSwitcherState == LevelSwitcherState.None)
+        // Placement is refused only while a level switch is in progress.
+        if (hit.collider != null && levelSwitcher.LevelSwitcherState != LevelSwitcherState.Switching)
         {
             UICallback = callback;
             UIHandlerPosition = worldPoint;

@@ -221,7 +221,8 @@ public class FieldPointsController : MonoBehaviour
     {
         var raycast = Physics2D.Raycast(actionHandlerPoint.Transform.position, 
             FieldPointsHelper.GetDirection(bulletDirection), float.MaxValue, edgeLayerMask);
-        var directionAxis = FieldPointsHelper.GetAxis(bulletDirection);
+        // The axis of the outline edge that is hit, which lies across the bullet's own axis.
+        var directionAxis = FieldPointsHelper.GetAxis(bulletDirection) == Axis.Horizontal ? Axis.Vertical : Axis.Horizontal;
         
         var handlerIndex = directionAxis == Axis.Horizontal ? actionHandlerPoint.X : actionHandlerPoint.Y;
         var searchingIndex = directionAxis == Axis.Horizontal ? Mathf.RoundToInt((raycast.point.y - gameField.GameFieldMeasures.LeftDown.y) / gridStep) :

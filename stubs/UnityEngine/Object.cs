@@ -20,10 +20,10 @@ namespace UnityEngine
         /// </summary>
         public string name
         {
-            get => this is Component component && component.gameObjectInternal != null ? component.gameObjectInternal.nameValue : nameValue;
+            get => this is Component component && !ReferenceEquals(component.gameObjectInternal, null) ? component.gameObjectInternal.nameValue : nameValue;
             set
             {
-                if (this is Component component && component.gameObjectInternal != null)
+                if (this is Component component && !ReferenceEquals(component.gameObjectInternal, null))
                     component.gameObjectInternal.nameValue = value;
                 else
                     nameValue = value;

@@ -27,6 +27,16 @@ namespace UnityEngine
 
         public Transform Find(string childName) => children.Find(x => x.name == childName);
 
+        public bool IsChildOf(Transform ancestor)
+        {
+            for (var current = this; current != null; current = current.parentInternal)
+            {
+                if (ReferenceEquals(current, ancestor))
+                    return true;
+            }
+            return false;
+        }
+
         public Vector3 position
         {
             get => parentInternal == null ? localPosition : parentInternal.TransformPoint(localPosition);

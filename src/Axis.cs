@@ -1,0 +1,5 @@
+public enum Axis
+{
+    Horizontal,
+    Vertical
+}

@@ -1,0 +1,8 @@
+namespace ConstantsHolder
+{
+    public enum SettingsPopupState
+    {
+        FromHomeScreen,
+        FromGame
+    }
+}

@@ -1,0 +1,20 @@
+namespace CoreModule.VibrationPlugin
+{
+    public enum VibrationType
+    {
+        Standard,
+        Alert,
+        Peek,
+        Pop,
+        Cancel,
+        TryAgain,
+        Failed,
+        NotificationSuccess,
+        NotificationWarning,
+        NotificationError,
+        ImpactLight,
+        ImpactMedium,
+        ImpactHeavy,
+        Selection
+    }
+}

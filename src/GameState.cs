@@ -1,0 +1,9 @@
+public enum GameState
+{
+    None,
+    Started,
+    Paused,
+    Resumed,
+    GameOver,
+    Restarted
+}

@@ -1,0 +1,6 @@
+public enum IncreasingDifficultyType
+{
+    EnemiesCount,
+    EnemiesSpeed,
+    PercentsToComplete
+}

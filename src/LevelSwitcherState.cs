@@ -1,0 +1,7 @@
+public enum LevelSwitcherState
+{
+    None,
+    Idle,
+    Switching,
+    EndSwitching
+}

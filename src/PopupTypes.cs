@@ -1,0 +1,5 @@
+public enum PopupTypes
+{
+    Settings,
+    RateUs
+}

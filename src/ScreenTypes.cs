@@ -1,0 +1,6 @@
+public enum ScreenTypes
+{
+    Home,
+    Game,
+    GameOver
+}

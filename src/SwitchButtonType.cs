@@ -1,0 +1,5 @@
+public enum SwitchButtonType
+{
+    Sounds,
+    Vibration
+}
