@@ -346,7 +346,7 @@ namespace Example
             Resources.Register("GUI/Screens/Game", game);
 
             var gameOver = Window<GameOverScreen>("GameOver", "game_over_screen_shown").With("screenType", ScreenTypes.GameOver);
-            var score = Label(gameOver.transform, "Score", "Score:", new Vector2(540, 1300));
+            var score = Label(gameOver.transform, "ScoreLabel", "Score:", new Vector2(540, 1300));
             score.gameObject.AddComponent<CurrentScoreLabel>().With("bestScoreLabel", score);
             gameOver.With("playButton", ButtonOn(gameOver.transform, "Play", new Vector2(540, 900)))
                 .With("toMainMenu", ButtonOn(gameOver.transform, "ToMainMenu", new Vector2(540, 700)))
