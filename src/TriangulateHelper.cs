@@ -22,7 +22,7 @@ public static class TriangulateHelper
         var vertices = new Vertex[points.Count];
         for (var i = 0; i < points.Count; i++)
         {
-            vertices[i] = new Vertex(i, points[i]);
+            vertices[i] = new Vertex(i);
         }
 
         var remaining = points.Count;

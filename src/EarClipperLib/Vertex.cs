@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace EarClipperLib
 {
     /// <summary>
@@ -8,12 +6,10 @@ namespace EarClipperLib
     public class Vertex
     {
         public readonly int index;
-        public readonly Vector3 position;
 
-        public Vertex(int index, Vector3 position)
+        public Vertex(int index)
         {
             this.index = index;
-            this.position = position;
         }
     }
 }
