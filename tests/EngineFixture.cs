@@ -19,6 +19,8 @@ namespace Tests
         protected EngineFixture()
         {
             Engine.Reset();
+            // Each test is a fresh start of the program, so the Facebook SDK has not been initialised yet.
+            typeof(Facebook.Unity.FB).GetProperty("IsInitialized").SetValue(null, false);
             Debug.WriteToConsole = false;
             Application.persistentDataPath = DataFolder;
             Application.logMessageReceived += OnLog;
