@@ -333,6 +333,18 @@ namespace Tests
         }
 
         [Fact]
+        public void SettingsOpensRightAfterPlay()
+        {
+            Start();
+            commands.Click("Play");
+
+            commands.Click("Settings");
+
+            Assert.Empty(output);
+            Assert.Equal(PopupTypes.Settings, scene.GUIManager.ActivePopup?.PopupType);
+        }
+
+        [Fact]
         public void RestartFromSettingsStartsANewGame()
         {
             Start();
