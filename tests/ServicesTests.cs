@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using CoreModule.Analytics.FacebookPlugin;
+using CoreModule.Analytics.PrivacyPolicy;
 using Example;
 using SharedModule.ApplicationUtils;
 using SharedModule.RemoteConfig;
@@ -78,6 +79,20 @@ namespace Tests
             Assert.Equal(isConsent, Logged("Facebook: event game_over (level = 1)"));
             Assert.Equal(isConsent, Logged("Firebase Analytics: event"));
             Assert.Equal(isConsent, Logged("Facebook: event"));
+        }
+
+        [Fact]
+        public void GameEventsReachBothServicesOnceConsentIsGivenDuringTheGame()
+        {
+            PlayerPrefs.SetInt("#TestedValue", 0);
+            var commands = Load();
+            commands.Click("Play");
+
+            commands.Scene.SceneContext.Container.Resolve<PrivacyPolicyModule>().IsToAcceptPrivacyPolicy = true;
+            Engine.Run(0.5f);
+
+            Assert.True(Logged("Facebook: event game_screen_shown"));
+            Assert.True(Logged("Firebase Analytics: event game_screen_shown"));
         }
 
         [Fact]
