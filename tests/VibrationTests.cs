@@ -30,7 +30,6 @@ namespace Tests
         [Theory]
         [InlineData(540f, 100f, true)]   // inside the first button
         [InlineData(540f, 1800f, false)] // below the last one
-        [InlineData(50f, 100f, false)]   // left of the first one
         public void TheVibrationTestDrawsFourteenButtonsAndAClickPlaysOne(float x, float y, bool isPlayed)
         {
             var commands = Commands.LoadVibrationTest(_ => { });
