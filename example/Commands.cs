@@ -97,18 +97,20 @@ namespace Example
 
         private static string BaseName(Object obj) => obj.name.Replace("(Clone)", string.Empty);
 
+        private static bool IsIn(Component component, Component window) => window != null && component.transform.IsChildOf(window.transform);
+
         private static bool IsTouchable(Button button) =>
             button.interactable && button.GetComponentsInParentChain<CanvasGroup>().All(x => x.blocksRaycasts);
 
         /// <summary>
-        /// Taps the active button of that name (the Nth when several are shown): popups first, then the screen.
+        /// Taps the active button of that name (the Nth when several are shown): the popup's first, then the screen's.
         /// A button whose window is still fading blocks touches, so the tap waits up to a second for it.
         /// </summary>
         public void Click(string name, int number = 1)
         {
             var buttons = Object.FindObjectsOfType<Button>()
                 .Where(x => string.Equals(BaseName(x), name, StringComparison.OrdinalIgnoreCase))
-                .OrderBy(x => Scene != null && Scene.GUIManager.ActivePopup != null && x.transform.IsChildOf(Scene.GUIManager.ActivePopup.transform) ? 0 : 1)
+                .OrderBy(x => IsIn(x, Scene?.GUIManager.ActivePopup) ? 0 : IsIn(x, Scene?.GUIManager.ActiveScreen) ? 1 : 2)
                 .ToList();
             if (buttons.Count < number)
             {

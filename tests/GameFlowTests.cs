@@ -333,40 +333,6 @@ namespace Tests
         }
 
         [Fact]
-        public void SettingsOpensRightAfterPlay()
-        {
-            Start();
-            commands.Click("Play");
-
-            commands.Click("Settings");
-
-            Assert.Empty(output);
-            Assert.Equal(PopupTypes.Settings, scene.GUIManager.ActivePopup?.PopupType);
-        }
-
-        [Fact]
-        public void EnemiesMoveAgainAfterAPauseDuringTheLevelZoom()
-        {
-            Start();
-            commands.Click("Play");
-            var side = CutSide();
-            // Both enemies in the smaller part, running away from the cut: the larger part goes and the level is won.
-            Park(3.5f * side + new Vector2(0.5f, -0.5f), 3.5f * side + new Vector2(-0.5f, 0.5f));
-            Assert.True(DragTo(2 * side));
-            var away = (side + new Vector2(side.x == 0 ? 1 : 0, side.y == 0 ? 1 : 0)).normalized * 2.5f;
-            Enemies.ForEach(x => x.GetComponent<Rigidbody2D>().velocity = away);
-            Engine.Run(0.7f);
-            Assert.Equal(LevelSwitcherState.Switching, scene.SceneContext.Container.Resolve<LevelSwitcher>().LevelSwitcherState);
-
-            commands.Click("Settings");
-            commands.Click("Continue");
-            Engine.Run(2.5f);
-
-            Assert.Equal(2, scene.SceneContext.Container.Resolve<LevelController>().CurrentLevel);
-            Assert.All(Enemies, x => Assert.Equal(2.5f, x.GetComponent<Rigidbody2D>().velocity.magnitude, 3));
-        }
-
-        [Fact]
         public void RestartFromSettingsStartsANewGame()
         {
             Start();

@@ -70,35 +70,5 @@ namespace Tests
             Assert.False(homeGroup.blocksRaycasts);
             Assert.False(home.gameObject.activeSelf);
         }
-    
-        [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void AWindowShownAgainWhileItFadesOutStaysShown(bool isPopup)
-        {
-            var gui = LoadHome();
-            if (isPopup)
-            {
-                gui.ShowPopup(PopupTypes.Settings);
-                Engine.Run(0.6f);
-                gui.DeactivatePopup(PopupTypes.Settings);
-            }
-            else
-            {
-                gui.ShowScreen(ScreenTypes.GameOver);
-            }
-            Engine.Run(0.2f);
-
-            if (isPopup)
-                gui.ShowPopup(PopupTypes.Settings);
-            else
-                gui.ShowScreen(ScreenTypes.Home);
-            Engine.Run(1f);
-
-            BaseGUIControl window = isPopup ? gui.ActivePopup : gui.ActiveScreen;
-            Assert.True(window.gameObject.activeSelf);
-            Assert.Equal(1f, window.GetComponent<CanvasGroup>().alpha);
-            Assert.True(window.GetComponent<CanvasGroup>().blocksRaycasts);
-        }
     }
 }

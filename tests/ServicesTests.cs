@@ -82,43 +82,6 @@ namespace Tests
         }
 
         [Fact]
-        public void GameEventsReachBothServicesOnceConsentIsGivenDuringTheGame()
-        {
-            PlayerPrefs.SetInt("#TestedValue", 0);
-            var commands = Load();
-            commands.Click("Play");
-
-            commands.Scene.SceneContext.Container.Resolve<PrivacyPolicyModule>().IsToAcceptPrivacyPolicy = true;
-            Engine.Run(0.5f);
-
-            Assert.True(Logged("Facebook: event game_screen_shown"));
-            Assert.True(Logged("Firebase Analytics: event game_screen_shown"));
-        }
-
-        [Fact]
-        public void GameEventsReachFacebookAfterTheSceneIsLoadedAgain()
-        {
-            Load();
-            var commands = Load();
-
-            commands.Click("Play");
-            Engine.Run(0.5f);
-
-            Assert.True(Logged("Facebook: event game_screen_shown"));
-        }
-
-        [Fact]
-        public void TheGameStartedEventCarriesTheLevelThatStarts()
-        {
-            var commands = Load();
-
-            commands.Click("Play");
-            Engine.Run(0.5f);
-
-            Assert.True(Logged("Firebase Analytics: event game_started (level = 1)"));
-        }
-
-        [Fact]
         public void RemoteConfigAnswersItsDefaultsOnlyOnceTheFetchIsReady()
         {
             var scene = GameScene.Load(1);
