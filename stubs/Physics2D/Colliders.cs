@@ -51,7 +51,7 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        [SerializeField] private Vector2 sizeValue = Vector2.one;
+        [SerializeField] private Vector2 sizeValue = new Vector2(1, 1);
 
         public Vector2 size
         {

@@ -328,8 +328,6 @@ namespace UnityEngine
             coroutines.Remove(coroutine);
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner) => coroutines.RemoveAll(x => ReferenceEquals(x.owner, owner));
-
         private static void RunCoroutines(bool endOfFrame)
         {
             foreach (var coroutine in coroutines.ToList())
@@ -340,8 +338,7 @@ namespace UnityEngine
                 var ready = endOfFrame
                     ? waiting is WaitForEndOfFrame
                     : waiting == null && coroutine.lastAdvanceFrame < FrameCount ||
-                      waiting is Coroutine other && other.finished ||
-                      waiting is float resumeTime && Time.time >= resumeTime;
+                      waiting is Coroutine other && other.finished;
                 if (ready)
                     Advance(coroutine);
             }
@@ -374,9 +371,6 @@ namespace UnityEngine
                     case IEnumerator nested:
                         coroutine.stack.Push(nested);
                         continue;
-                    case WaitForSeconds wait:
-                        coroutine.waitingFor = Time.time + wait.seconds;
-                        return;
                     case Coroutine _:
                     case WaitForEndOfFrame _:
                         coroutine.waitingFor = routine.Current;
@@ -411,11 +405,7 @@ namespace UnityEngine
     public enum KeyCode
     {
         None,
-        Escape,
-        Space,
-        Return,
-        Backspace,
-        Mouse0
+        Escape
     }
 
     /// <summary>

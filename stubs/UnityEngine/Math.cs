@@ -17,7 +17,6 @@ namespace UnityEngine
         }
 
         public static Vector2 zero => new Vector2(0, 0);
-        public static Vector2 one => new Vector2(1, 1);
         public static Vector2 up => new Vector2(0, 1);
         public static Vector2 down => new Vector2(0, -1);
         public static Vector2 left => new Vector2(-1, 0);
@@ -36,7 +35,6 @@ namespace UnityEngine
         }
 
         public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
-        public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
         public static Vector2 LerpUnclamped(Vector2 a, Vector2 b, float t) => a + (b - a) * t;
         public static Vector2 Reflect(Vector2 direction, Vector2 normal) => direction - 2f * Dot(direction, normal) * normal;
@@ -83,7 +81,6 @@ namespace UnityEngine
         public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
         public static Vector3 up => new Vector3(0, 1, 0);
-        public static Vector3 forward => new Vector3(0, 0, 1);
 
         public float sqrMagnitude => x * x + y * y + z * z;
         public float magnitude => (float)Math.Sqrt(sqrMagnitude);
@@ -98,7 +95,6 @@ namespace UnityEngine
         }
 
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
         public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
 
@@ -232,15 +228,11 @@ namespace UnityEngine
         }
 
         public static Color white => new Color(1, 1, 1);
-        public static Color black => new Color(0, 0, 0);
         public static Color red => new Color(1, 0, 0);
         public static Color green => new Color(0, 1, 0);
-        public static Color blue => new Color(0, 0, 1);
         public static Color cyan => new Color(0, 1, 1);
         public static Color magenta => new Color(1, 0, 1);
         public static Color yellow => new Color(1, 0.92f, 0.016f);
-        public static Color gray => new Color(0.5f, 0.5f, 0.5f);
-        public static Color clear => new Color(0, 0, 0, 0);
 
         public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
     }
@@ -270,17 +262,13 @@ namespace UnityEngine
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
-        public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-        public static float Sign(float f) => f >= 0f ? 1f : -1f;
         public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
         public static int CeilToInt(float f) => (int)Math.Ceiling(f);
-        public static int FloorToInt(float f) => (int)Math.Floor(f);
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
         public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
         public static float Clamp01(float value) => Clamp(value, 0f, 1f);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
-        public static bool Approximately(float a, float b) => Math.Abs(a - b) < 1e-6f * Math.Max(1f, Math.Max(Math.Abs(a), Math.Abs(b)));
     }
 
     [Serializable]
@@ -299,9 +287,6 @@ namespace UnityEngine
             this.height = height;
         }
 
-        public Vector2 size => new Vector2(width, height);
-        public Vector2 center => new Vector2(x + width / 2, y + height / 2);
-
         public bool Contains(Vector2 point) =>
             point.x >= x && point.x < x + width && point.y >= y && point.y < y + height;
 
@@ -319,9 +304,6 @@ namespace UnityEngine
             this.size = size;
         }
 
-        public Vector3 extents => size / 2f;
-        public Vector3 min => center - extents;
-        public Vector3 max => center + extents;
     }
 
     [Serializable]
@@ -331,14 +313,6 @@ namespace UnityEngine
 
         public static implicit operator int(LayerMask mask) => mask.value;
         public static implicit operator LayerMask(int value) => new LayerMask { value = value };
-
-        public static int GetMask(params int[] layers)
-        {
-            var mask = 0;
-            foreach (var layer in layers)
-                mask |= 1 << layer;
-            return mask;
-        }
     }
 
     /// <summary>

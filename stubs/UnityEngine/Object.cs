@@ -58,18 +58,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object =>
             (T)Cloner.Instantiate(original, parent, false);
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            var copy = (T)Cloner.Instantiate(original, null, true);
-            var transform = Cloner.RootOf(copy)?.transform;
-            if (transform != null)
-            {
-                transform.position = position;
-                transform.rotation = rotation;
-            }
-            return copy;
-        }
-
         /// <summary>
         /// Destroyed at the end of the current frame.
         /// </summary>
@@ -210,8 +198,6 @@ namespace UnityEngine
             foreach (var child in gameObject.transform.children.ToList())
                 Collect(child.gameObject, includeInactive, result);
         }
-
-        public void SendMessage(string methodName, object value = null) => Engine.SendMessage(this, methodName, value);
     }
 
     public class Component : Object
@@ -264,12 +250,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-
-        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(routine);
-
-        public void StopAllCoroutines() => Engine.StopCoroutines(this);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object
@@ -293,16 +273,6 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction
     {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal readonly float seconds;
-
-        public WaitForSeconds(float seconds)
-        {
-            this.seconds = seconds;
-        }
     }
 
     public sealed class Coroutine : YieldInstruction

@@ -24,8 +24,6 @@ namespace UnityEngine
             set => orthographicSizeValue = value;
         }
 
-        public static Camera main => FindObjectOfType<Camera>();
-
         private float UnitsPerPixel => 2f * orthographicSize / Screen.height;
 
         public Vector3 ScreenToWorldPoint(Vector3 position)
@@ -65,9 +63,7 @@ namespace UnityEngine
         private Vector2[] overriddenVertices = Array.Empty<Vector2>();
         private ushort[] overriddenTriangles = Array.Empty<ushort>();
 
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; }
 
         /// <summary>
@@ -81,9 +77,7 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) =>
             new Sprite
             {
-                texture = texture,
                 rect = rect,
-                pivot = pivot,
                 pixelsPerUnit = pixelsPerUnit,
                 name = texture != null ? texture.name : "Sprite"
             };
@@ -139,11 +133,7 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
-
-        public int samples { get; private set; }
-        public int channels { get; private set; }
-        public int frequency { get; private set; }
+            new AudioClip { name = name };
     }
 
     /// <summary>
@@ -152,18 +142,11 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         [SerializeField] private AudioClip clipValue;
-        [SerializeField] private float volumeValue = 1f;
 
         public AudioClip clip
         {
             get => clipValue;
             set => clipValue = value;
-        }
-
-        public float volume
-        {
-            get => volumeValue;
-            set => volumeValue = value;
         }
 
         public void Play() => PlayOneShot(clipValue);

@@ -49,8 +49,6 @@ namespace UnityEngine
         /// </summary>
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsEditor;
 
-        public static bool isEditor => platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.WindowsEditor;
-
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type) =>
@@ -68,7 +66,6 @@ namespace UnityEngine
 
         public static void Log(object message) => Write(LogType.Log, message?.ToString() ?? "Null", string.Empty);
         public static void Log(object message, Object context) => Log(message);
-        public static void LogWarning(object message) => Write(LogType.Warning, message?.ToString() ?? "Null", string.Empty);
         public static void LogError(object message) => Write(LogType.Error, message?.ToString() ?? "Null", string.Empty);
         public static void LogError(object message, Object context) => LogError(message);
 
@@ -123,12 +120,9 @@ namespace UnityEngine
             }
         }
 
-        public static bool HasKey(string key) => Values.ContainsKey(key);
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var value) && int.TryParse(value, out var result) ? result : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => Values.TryGetValue(key, out var value) && float.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var result) ? result : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var value) ? value : defaultValue;
         public static void SetInt(string key, int value) => Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
-        public static void SetFloat(string key, float value) => Set(key, value.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
         public static void SetString(string key, string value) => Set(key, value ?? string.Empty);
 
         public static void DeleteKey(string key)

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentInternal;
         internal readonly List<Transform> children = new List<Transform>();
@@ -23,7 +23,6 @@ namespace UnityEngine
 
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         public Transform Find(string childName) => children.Find(x => x.name == childName);
 
@@ -116,8 +115,6 @@ namespace UnityEngine
             newParent?.children.Add(this);
         }
 
-        public int GetSiblingIndex() => parentInternal == null ? 0 : parentInternal.children.IndexOf(this);
-
         public void SetSiblingIndex(int index)
         {
             if (parentInternal == null)
@@ -126,8 +123,6 @@ namespace UnityEngine
             siblings.Remove(this);
             siblings.Insert(Mathf.Clamp(index, 0, siblings.Count), this);
         }
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
     }
 
     /// <summary>
@@ -136,11 +131,5 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
-
-        public Vector2 anchoredPosition
-        {
-            get => localPosition;
-            set => localPosition = new Vector3(value.x, value.y, localPosition.z);
-        }
     }
 }

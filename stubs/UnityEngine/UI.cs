@@ -21,8 +21,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) => listeners.Add(call);
         public void RemoveListener(UnityAction call) => listeners.Remove(call);
-        public void RemoveAllListeners() => listeners.Clear();
-        public int GetPersistentEventCount() => persistentCalls.Count;
 
         internal void AddPersistentCall(Object target, string methodName) =>
             persistentCalls.Add(new PersistentCall { target = target, methodName = methodName });

@@ -61,12 +61,6 @@ namespace Zenject
             return this;
         }
 
-        public Binder AsTransient()
-        {
-            binding.Single = false;
-            return this;
-        }
-
         public Binder NonLazy()
         {
             binding.NonLazy = true;
