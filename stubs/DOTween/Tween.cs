@@ -11,15 +11,10 @@ namespace DG.Tweening
     public enum Ease
     {
         Unset,
-        Linear,
-        InQuad,
         OutQuad,
-        InOutQuad,
         InExpo,
         OutExpo,
-        InOutExpo,
-        OutBack,
-        InBack
+        OutBack
     }
 
     public enum RotateMode
@@ -285,27 +280,13 @@ namespace DG.Tweening
         {
             switch (ease)
             {
-                case Ease.Linear:
-                    return t;
-                case Ease.InQuad:
-                    return t * t;
-                case Ease.InOutQuad:
-                    return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
                 case Ease.InExpo:
                     return t <= 0f ? 0f : (float)Math.Pow(2, 10 * (t - 1));
                 case Ease.OutExpo:
                     return t >= 1f ? 1f : 1f - (float)Math.Pow(2, -10 * t);
-                case Ease.InOutExpo:
-                    if (t <= 0f || t >= 1f)
-                        return t <= 0f ? 0f : 1f;
-                    return t < 0.5f
-                        ? 0.5f * (float)Math.Pow(2, 10 * (2 * t - 1))
-                        : 0.5f * (2f - (float)Math.Pow(2, -10 * (2 * t - 1)));
                 case Ease.OutBack:
                     t -= 1f;
                     return t * t * ((Overshoot + 1f) * t + Overshoot) + 1f;
-                case Ease.InBack:
-                    return t * t * ((Overshoot + 1f) * t - Overshoot);
                 default:
                     // OutQuad, the default ease.
                     return t * (2f - t);
