@@ -264,8 +264,9 @@ namespace UnityEngine
         {
             foreach (var behaviour in behaviours.ToList())
             {
-                if (behaviour.isStarted && Object.IsAlive(behaviour) && behaviour.isActiveAndEnabled && FindMethod(behaviour.GetType(), methodName, 0) != null)
-                    Invoke(behaviour, methodName);
+                var method = FindMethod(behaviour.GetType(), methodName, 0);
+                if (method != null && behaviour.isStarted && Object.IsAlive(behaviour) && behaviour.isActiveAndEnabled)
+                    Call(behaviour, method);
             }
         }
 
@@ -300,8 +301,12 @@ namespace UnityEngine
         internal static void Invoke(object target, string methodName, params object[] arguments)
         {
             var method = FindMethod(target.GetType(), methodName, arguments.Length);
-            if (method == null)
-                return;
+            if (method != null)
+                Call(target, method, arguments);
+        }
+
+        private static void Call(object target, MethodInfo method, params object[] arguments)
+        {
             try
             {
                 method.Invoke(target, arguments);
