@@ -103,14 +103,16 @@ namespace Example
             button.interactable && button.GetComponentsInParentChain<CanvasGroup>().All(x => x.blocksRaycasts);
 
         /// <summary>
-        /// Taps the active button of that name (the Nth when several are shown): the popup's first, then the screen's.
+        /// Taps the active button of that name (the Nth when several are shown): while a popup is shown only its own,
+        /// as its full-screen blocker takes the other taps; else the screen's first.
         /// A button whose window is still fading blocks touches, so the tap waits up to a second for it.
         /// </summary>
         public void Click(string name, int number = 1)
         {
+            var popup = Scene?.GUIManager.ActivePopup;
             var buttons = Object.FindObjectsOfType<Button>()
-                .Where(x => string.Equals(BaseName(x), name, StringComparison.OrdinalIgnoreCase))
-                .OrderBy(x => IsIn(x, Scene?.GUIManager.ActivePopup) ? 0 : IsIn(x, Scene?.GUIManager.ActiveScreen) ? 1 : 2)
+                .Where(x => string.Equals(BaseName(x), name, StringComparison.OrdinalIgnoreCase) && (popup == null || IsIn(x, popup)))
+                .OrderBy(x => IsIn(x, Scene?.GUIManager.ActiveScreen) ? 0 : 1)
                 .ToList();
             if (buttons.Count < number)
             {

@@ -106,6 +106,7 @@ public class BaseGUIControl : MonoBehaviour
     {
         // Input is blocked while fading. It is restored only when fully shown, so hidden windows
         // keep blocking nothing.
+        fadeInTweener?.Kill();
         DisableTouches();
         Action endAction = () =>
         {
@@ -119,8 +120,6 @@ public class BaseGUIControl : MonoBehaviour
         }
         else
         {
-            // Starting a new fade does not kill a running opposite tween, and both can drive the
-            // alpha.
             fadeOutTweener = ParentCanvasGroup.DOFade(1.0f, 0.5f);
             fadeOutTweener.onComplete = () => { endAction(); };
         }
@@ -128,6 +127,7 @@ public class BaseGUIControl : MonoBehaviour
 
     public virtual void FadeIn(bool isImmediately = false, Action callback = null)
     {
+        fadeOutTweener?.Kill();
         DisableTouches();
         // Touches stay disabled after hiding.
         Action endAction = () => { callback?.Invoke(); };

@@ -51,8 +51,6 @@ public class GameController : MonoBehaviour
 
                 // The level is created after both controllers are initialised.
                 gameFieldController.CreateLevel(level);
-
-                gameStartedEvent.SendEventImmediately();
             }
             else if (value == GameState.GameOver || value == GameState.Restarted)
             {
@@ -78,6 +76,10 @@ public class GameController : MonoBehaviour
             // Raised for every real change, including Started, GameOver and Restarted, after the
             // work above.
             OnGameStateChanged?.Invoke(gameState);
+
+            // Sent after LevelController has set the level that starts.
+            if (value == GameState.Started)
+                gameStartedEvent.SendEventImmediately();
         }
     }
 

@@ -63,11 +63,13 @@ public class LevelSwitcher : IInitializable, IDisposable
 
 
     /// <summary>
-    /// Must be called before any OnComplete, otherwise Switching has no controller to scale.
+    /// Must be called before any OnComplete, otherwise Switching has no controller to scale. A new
+    /// field starts with no switch in progress, even if the last game ended during one.
     /// </summary>
     public void Init(FieldPointsController fieldPointsController)
     {
         this.fieldPointsController = fieldPointsController;
+        levelSwitcherState = LevelSwitcherState.Idle;
     }
 
 

@@ -12,6 +12,7 @@ public class RigitBodyPauseStopper : MonoBehaviour
     private Vector2 cachedVelocity;
     private float cachedAngularVelocity;
     private Rigidbody2D componentRB;
+    private int stopCount;
 
 
     private void Awake()
@@ -43,11 +44,12 @@ public class RigitBodyPauseStopper : MonoBehaviour
 
 
     /// <summary>
-    /// A second stop before a resume overwrites the cache with zero, and the body then stays still
-    /// when resumed.
+    /// Stops may overlap (a pause during a level switch); the body moves again after the last resume.
     /// </summary>
     public void StopMoving()
     {
+        if (stopCount++ > 0)
+            return;
         cachedVelocity = componentRB.velocity;
         cachedAngularVelocity = componentRB.angularVelocity;
         componentRB.velocity = Vector2.zero;
@@ -57,6 +59,8 @@ public class RigitBodyPauseStopper : MonoBehaviour
 
     public void ResumeMoving()
     {
+        if (--stopCount > 0)
+            return;
         componentRB.velocity = cachedVelocity;
         componentRB.angularVelocity = cachedAngularVelocity;
     }

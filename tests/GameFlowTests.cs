@@ -202,11 +202,11 @@ namespace Tests
             Assert.Equal(isOffered ? 270f : 0f, angle, 1);
         }
 
-        [Fact]
-        public void EnoughCutsWinTheLevelAndAHandlerCanBePlacedAfterwards()
+        /// <summary>
+        /// Wins level 1 with two cuts beside the enemies, held in a corner; the zoom to level 2 follows the second cut.
+        /// </summary>
+        private void WinFirstLevel()
         {
-            Start();
-            commands.Click("Play");
             var corner = new[] { new Vector2(-4.5f, -4.5f), new Vector2(-4f, -4.5f) };
             // The first cut takes 49% away: a strip or a 7x7 corner is cut off beside the kept corner of the enemies.
             var side = CutSide();
@@ -224,6 +224,25 @@ namespace Tests
             // The second cut, near the enemies, takes away the part without them.
             Park(corner);
             Assert.True(DragTo(new Vector2(-3f, -3f)));
+        }
+
+        /// <summary>
+        /// Wins level 1, sets the enemies moving again, and runs into the zoom.
+        /// </summary>
+        private void RunIntoTheLevelZoom()
+        {
+            WinFirstLevel();
+            Enemies.ForEach(x => x.GetComponent<Rigidbody2D>().velocity = new Vector2(0.2f, 0f));
+            Engine.Run(0.8f);
+            Assert.Equal(LevelSwitcherState.Switching, scene.SceneContext.Container.Resolve<LevelSwitcher>().LevelSwitcherState);
+        }
+
+        [Fact]
+        public void EnoughCutsWinTheLevelAndAHandlerCanBePlacedAfterwards()
+        {
+            Start();
+            commands.Click("Play");
+            WinFirstLevel();
             Engine.Run(4f);
 
             Assert.Equal(2, scene.SceneContext.Container.Resolve<LevelController>().CurrentLevel);
@@ -257,6 +276,7 @@ namespace Tests
         [InlineData("ToMainMenu", ScreenTypes.Home)]
         public void GameOverButtonsStartANewGameOrGoHome(string button, ScreenTypes expected)
         {
+            StatisticsManager.IsRateUsCompleted = true;
             Start();
             commands.Click("Play");
             EndGame();
@@ -295,6 +315,7 @@ namespace Tests
         public void ShareSharesTheAppLinkWithTheBestScore()
         {
             StatisticsManager.BestScore = 3;
+            StatisticsManager.IsRateUsCompleted = true;
             Start();
             commands.Click("Play");
             EndGame();
@@ -330,6 +351,36 @@ namespace Tests
             Assert.Null(scene.GUIManager.ActivePopup);
             Assert.All(Enemies, x => Assert.Equal(2.5f, x.GetComponent<Rigidbody2D>().velocity.magnitude, 3));
             Assert.NotEqual(positions, Enemies.Select(x => (Vector2)x.transform.position));
+        }
+
+        [Fact]
+        public void APauseDuringTheLevelZoomResumesTheEnemiesOnceBothAreOver()
+        {
+            Start();
+            commands.Click("Play");
+            RunIntoTheLevelZoom();
+
+            commands.Click("Settings");
+            Engine.Run(0.5f);
+            commands.Click("Continue");
+            Engine.Run(4f);
+
+            Assert.Equal(2, scene.SceneContext.Container.Resolve<LevelController>().CurrentLevel);
+            Assert.All(Enemies, x => Assert.Equal(2.5f, x.GetComponent<Rigidbody2D>().velocity.magnitude, 3));
+        }
+
+        [Fact]
+        public void ARestartDuringTheLevelZoomLeavesTheNextGameOpenToDrops()
+        {
+            Start();
+            commands.Click("Play");
+            RunIntoTheLevelZoom();
+
+            commands.Click("Settings");
+            commands.Click("Restart");
+            Engine.Run(3f);
+
+            Assert.True(DragTo(2 * CutSide()));
         }
 
         [Fact]

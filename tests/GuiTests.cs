@@ -48,6 +48,24 @@ namespace Tests
         }
 
         [Fact]
+        public void AWindowShownAgainWhileItFadesOutStaysShown()
+        {
+            var gui = LoadHome();
+            gui.ShowPopup(PopupTypes.Settings);
+            Engine.Run(0.6f);
+            gui.DeactivatePopup(PopupTypes.Settings);
+            Engine.Run(0.3f);
+
+            gui.ShowPopup(PopupTypes.Settings);
+            Engine.Run(1f);
+
+            var group = gui.ActivePopup.GetComponent<CanvasGroup>();
+            Assert.True(group.gameObject.activeSelf);
+            Assert.Equal(1f, group.alpha);
+            Assert.True(group.blocksRaycasts);
+        }
+
+        [Fact]
         public void AFadeBlocksTouchesForHalfASecondThenTheHiddenScreenIsDeactivated()
         {
             var gui = LoadHome();

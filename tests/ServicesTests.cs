@@ -82,6 +82,18 @@ namespace Tests
         }
 
         [Fact]
+        public void GameStartedCarriesTheLevelThatStarts()
+        {
+            PlayerPrefs.SetInt("#TestedValue", 1);
+            var commands = Load();
+
+            commands.Click("Play");
+            Engine.Run(0.5f);
+
+            Assert.True(Logged("Firebase Analytics: event game_started (level = 1)"));
+        }
+
+        [Fact]
         public void RemoteConfigAnswersItsDefaultsOnlyOnceTheFetchIsReady()
         {
             var scene = GameScene.Load(1);
