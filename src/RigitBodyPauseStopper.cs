@@ -59,7 +59,7 @@ public class RigitBodyPauseStopper : MonoBehaviour
 
     public void ResumeMoving()
     {
-        if (--stopCount > 0)
+        if (stopCount == 0 || --stopCount > 0)
             return;
         componentRB.velocity = cachedVelocity;
         componentRB.angularVelocity = cachedAngularVelocity;

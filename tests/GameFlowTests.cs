@@ -405,6 +405,21 @@ namespace Tests
         }
 
         [Fact]
+        public void TheBackKeyWhileSettingsFadesAfterARestartLeavesTheNewEnemiesMoving()
+        {
+            Start();
+            commands.Click("Play");
+            commands.Click("Settings");
+            commands.Click("Restart");
+            Engine.Run(0.2f);
+
+            commands.Execute("key escape");
+            Engine.Run(0.1f);
+
+            Assert.All(Enemies, x => Assert.Equal(2.5f, x.GetComponent<Rigidbody2D>().velocity.magnitude, 3));
+        }
+
+        [Fact]
         public void BackClosesTheSettingsOpenedFromHome()
         {
             Start();
