@@ -88,8 +88,8 @@ public class FieldPoint: MonoBehaviour
         var xPosition = Mathf.RoundToInt((localPosition.x - gameFieldMeasures.LeftDown.x) / gridStep);
         var yPosition = Mathf.RoundToInt((localPosition.y - gameFieldMeasures.LeftDown.y) / gridStep);
         
-        x = Mathf.RoundToInt((localPosition.x - gameFieldMeasures.Size.x / 2) / gridStep);
-        y = Mathf.RoundToInt((localPosition.y - gameFieldMeasures.Size.y / 2) / gridStep);
+        x = xPosition;
+        y = yPosition;
  
         return gameFieldMeasures.LeftDown + new Vector2(xPosition * gridStep, yPosition * gridStep);
     }

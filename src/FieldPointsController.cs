@@ -203,12 +203,12 @@ public class FieldPointsController : MonoBehaviour
     }
 
     /// <summary>
-    /// Rounds up, not to nearest, so a position just past a node maps to the next index.
+    /// Rounds to the nearest node, as FieldPoint.GetGridPosition does.
     /// </summary>
     private Vector2Int CalculateNearestPoint(Vector2 position)
     {
-        var indexX = Mathf.CeilToInt((position.x - gameField.GameFieldMeasures.LeftDown.x) / gridStep);
-        var indexY = Mathf.CeilToInt((position.y - gameField.GameFieldMeasures.LeftDown.y) / gridStep);
+        var indexX = Mathf.RoundToInt((position.x - gameField.GameFieldMeasures.LeftDown.x) / gridStep);
+        var indexY = Mathf.RoundToInt((position.y - gameField.GameFieldMeasures.LeftDown.y) / gridStep);
 
         return new Vector2Int(indexX, indexY);
     }

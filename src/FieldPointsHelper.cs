@@ -77,9 +77,9 @@ public static class FieldPointsHelper
         // Moves the box centre onto fieldPosition. centerShift is the same vector with its sign
         // flipped.
         deltaShift = (Vector2)fieldPosition - new Vector2(fieldCenterX, fieldCenterY);
-        // Scales by the longer side only, so the whole box fits. Example: a box of 4 by 2 with
-        // gameFieldSize of 8 by 8 gives a scaleFactor of 2. A zero-size box divides by zero.
-        scaleFactor = currentWorldFieldSizeX > currentWorldFieldSizeY
+        // Scales by the side longer against gameFieldSize, so the whole box fits. Example: a box of
+        // 4 by 2 with gameFieldSize of 8 by 2 gives 1. A zero-size box divides by zero.
+        scaleFactor = currentWorldFieldSizeX / gameFieldSize.x > currentWorldFieldSizeY / gameFieldSize.y
             ? gameFieldSize.x / currentWorldFieldSizeX
             : gameFieldSize.y / currentWorldFieldSizeY;
         centerShift = new Vector2(fieldCenterX, fieldCenterY) - new Vector2(fieldPosition.x, fieldPosition.y);

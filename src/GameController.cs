@@ -32,8 +32,9 @@ public class GameController : MonoBehaviour
     {
         set
         {
-            // Repeated states are ignored, so a second enemy hit after GameOver does nothing.
-            if (gameState == value)
+            // Repeated states are ignored, so a second enemy hit after GameOver does nothing; so is a
+            // restart after GameOver, which has already torn the game down.
+            if (gameState == value || value == GameState.Restarted && gameState == GameState.GameOver)
             {
                 return;
             }

@@ -26,8 +26,8 @@ public class GameFieldCollider : MonoBehaviour
             var vertexGreen = GetScaletCenteredVector(vertices[triangles[i + 1]]);
             var vertexBlue = GetScaletCenteredVector(vertices[triangles[i + 2]]);
 
-            // Grows pathCount one step at a time; paths from an earlier, larger mesh stay when the
-            // new mesh has fewer triangles.
+            // Grows pathCount one step at a time; setting it to 1 drops the paths of an earlier,
+            // larger mesh.
             polygonCollider2D.pathCount = index + 1;
             polygonCollider2D.SetPath(index, new []{vertexRed, vertexGreen, vertexBlue});
             index++;

@@ -91,6 +91,7 @@ public class GameFieldController : MonoBehaviour
 		gameFieldBorderLine.Init(fieldPointsController, gameField, transform.localPosition.y);
 	
 		// При обновлении позиции точки обновляем поле
+		fieldPointsController.OnPointPositionChanged -= gameField.Triangulate;
 		fieldPointsController.OnPointPositionChanged += gameField.Triangulate;
 		// Создаем точки 
 		fieldPointsController.CreateField(level.FieldPointsControllerLevelParameters);

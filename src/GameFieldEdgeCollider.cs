@@ -7,6 +7,12 @@ public class GameFieldEdgeCollider : MonoBehaviour
     
     private GameField gameField;
 
+    private void OnEnable()
+    {
+        if (gameField != null)
+            gameField.OnGameFieldUpdate += GameField_OnGameFieldUpdate;
+    }
+
     /// <summary>
     /// Needs Init to have run first; otherwise gameField is null here.
     /// </summary>
@@ -18,6 +24,7 @@ public class GameFieldEdgeCollider : MonoBehaviour
     public void Init(GameField gameField)
     {
         this.gameField = gameField;
+        gameField.OnGameFieldUpdate -= GameField_OnGameFieldUpdate;
         gameField.OnGameFieldUpdate += GameField_OnGameFieldUpdate;
     }
     

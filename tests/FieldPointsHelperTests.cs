@@ -57,6 +57,15 @@ namespace Tests
         }
 
         [Fact]
+        public void TheZoomFitsTheOutlineBoxInsideTheFieldOnBothSides()
+        {
+            // The box of (0,0) (4,0) (4,2) is 4 by 2; a field of 12 by 3 takes it 1.5 times, as 3 times would be 6 high.
+            FieldPointsHelper.ScaleFieldToNewLevel(Vector3.zero, LShape().Take(3).ToList(), new Vector2(12, 3), out _, out var scaleFactor, out _);
+
+            Assert.Equal(1.5f, scaleFactor, 3);
+        }
+
+        [Fact]
         public void InsertIndexGoesBetweenNeighboursAndAfterTheLastOnTheWrap()
         {
             var points = LShape();

@@ -57,11 +57,11 @@ namespace Tests
         }
 
         /// <summary>
-        /// Drags the offered handler onto the world point (moved 0.05 down-left, as the grid rounds up).
+        /// Drags the offered handler onto the world point.
         /// </summary>
         private bool DragTo(Vector2 world)
         {
-            commands.Drag(scene.GameCamera.WorldToScreenPoint(world - new Vector2(0.05f, 0.05f)));
+            commands.Drag(scene.GameCamera.WorldToScreenPoint(world));
             return output.Last().StartsWith("drag: handler placed");
         }
 
@@ -169,6 +169,18 @@ namespace Tests
             Assert.True(((Vector2)OfferedHandler.transform.position - new Vector2(540, 250)).magnitude < 1f);
             Assert.Equal(4, Outline.Count);
             Assert.True(DragTo(2 * side));
+        }
+
+        [Fact]
+        public void ADropJustInsideTheOutlineIsPlacedOnTheNearestNode()
+        {
+            Start();
+            commands.Click("Play");
+            Park(new Vector2(-4f, 4f), new Vector2(-4f, -4f));
+
+            Assert.True(DragTo(new Vector2(4.93f, 0.03f)));
+
+            Assert.True(Near(new Vector2(4.9f, 0f), Object.FindObjectOfType<ActionHandler>().transform.position));
         }
 
         [Theory]
@@ -288,6 +300,22 @@ namespace Tests
             Assert.Equal(expected, scene.GUIManager.ActiveScreen.ScreenType);
             var enemies = Object.FindObjectOfType<EnemiesController>();
             Assert.Equal(expected == ScreenTypes.Game, enemies != null && enemies.Enemies.Count == 2);
+        }
+
+        [Fact]
+        public void ARestartAfterAGameOverStartsANewGameWithoutReportingOneBrokenOff()
+        {
+            StatisticsManager.IsRateUsCompleted = true;
+            Start();
+            commands.Click("Play");
+            EndGame();
+
+            Object.FindObjectOfType<GameController>().Restart();
+            Engine.Step();
+
+            Assert.False(Logged("game_broken_off"));
+            Assert.Equal(2, Enemies.Count);
+            Assert.Equal(4, Outline.Count);
         }
 
         [Theory]

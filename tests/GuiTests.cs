@@ -66,6 +66,20 @@ namespace Tests
         }
 
         [Fact]
+        public void AWindowHiddenWhileItFadesInBlocksNoTouches()
+        {
+            var gui = LoadHome();
+            gui.ShowPopup(PopupTypes.Settings);
+            var group = gui.ActivePopup.GetComponent<CanvasGroup>();
+            Engine.Run(0.2f);
+
+            gui.DeactivatePopup(PopupTypes.Settings);
+            Engine.Run(0.4f);
+
+            Assert.False(group.blocksRaycasts);
+        }
+
+        [Fact]
         public void AFadeBlocksTouchesForHalfASecondThenTheHiddenScreenIsDeactivated()
         {
             var gui = LoadHome();

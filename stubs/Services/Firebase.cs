@@ -11,7 +11,8 @@ namespace Firebase
 {
     public enum DependencyStatus
     {
-        Available
+        Available,
+        UnavailableOther
     }
 
     public static class FirebaseApp

@@ -41,9 +41,9 @@ namespace CoreModule.FirebasePlugin
         {
             FirebaseApp.CheckAndFixDependenciesAsync().ContinueWith(task =>
             {
-                // If the dependency task faults, task.Result throws here, isComplete is never set
-                // and the services are never notified.
-                var dependencyStatus = task.Result;
+                // A faulted or cancelled check counts as unavailable, so the services are still
+                // notified.
+                var dependencyStatus = task.IsCompletedSuccessfully ? task.Result : DependencyStatus.UnavailableOther;
 
                 status = dependencyStatus == DependencyStatus.Available;
 

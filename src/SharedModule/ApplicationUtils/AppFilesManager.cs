@@ -79,7 +79,7 @@ namespace SharedModule.ApplicationUtils
             if (!debugFileOnce)
             {
                 debugFileOnce = true;
-                debugFileExist = File.Exists(Path.Combine(StreamingBundleDataPath(), DEBUG_FILE_NAME).Replace("file:///", ""));
+                debugFileExist = StreamingBundleDataPath() != null && File.Exists(Path.Combine(StreamingBundleDataPath(), DEBUG_FILE_NAME).Replace("file:///", ""));
             }
             return debugFileExist;
         }
