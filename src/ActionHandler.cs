@@ -72,7 +72,7 @@ public class ActionHandler : MonoBehaviour
             return;
         }
 
-        actionHandlerSticks.FadeIn(settings.TimeToFade);
+        actionHandlerSticks.FadeOut(settings.TimeToFade);
         // The game object is destroyed only after the fade tween completes, taking TimeToFade
         // seconds.
         spriteRenderer.DOFade(0f, settings.TimeToFade).OnComplete(()=> Destroy(gameObject));

@@ -55,8 +55,7 @@ public class ActionHandlerGUI : MonoBehaviour
 
         actionHandlerSticks.SetupHandlerSticks(actionHandlerItemInfo.FirstBulletDirection,
             actionHandlerItemInfo.SecondBulletDirection);
-        // Despite its name, this fades the sticks in over the appear time.
-        actionHandlerSticks.FadeOut(timeToAppear);
+        actionHandlerSticks.FadeIn(timeToAppear);
     }
 
     public void RotateHandler()
@@ -80,13 +79,13 @@ public class ActionHandlerGUI : MonoBehaviour
         // The callback runs only when the scale tween completes.
         rectTransform.DOScale(Vector3.one * endScale, scaleTime).SetEase(scaleEase)
             .onComplete = () => { callback?.Invoke(); };
-        FadeOut(scaleTime);
+        FadeIn(scaleTime);
     }
 
     /// <summary>
     /// Dims the handler to fadeValue and hides the rotation hint.
     /// </summary>
-    public void FadeIn()
+    public void FadeOut()
     {
         canvasGroup.DOFade(fadeValue, timeToFade);
 
@@ -95,9 +94,9 @@ public class ActionHandlerGUI : MonoBehaviour
         tapToRotate.enabled = false;
     }
 
-    public void FadeOut()
+    public void FadeIn()
     {
-        FadeOut(timeToFade);
+        FadeIn(timeToFade);
 
         if (actionHandlerItemInfo.IsRotationEnabled)
             rotationImage.DOFade(rotationImageAlpha, timeToFade);
@@ -105,9 +104,9 @@ public class ActionHandlerGUI : MonoBehaviour
     }
 
     /// <summary>
-    /// Brings the canvas group back to full opacity; "out" here means becoming visible.
+    /// Brings the canvas group back to full opacity.
     /// </summary>
-    public void FadeOut(float time)
+    public void FadeIn(float time)
     {
         canvasGroup.DOFade(1, time);
     }

@@ -147,7 +147,7 @@ public class ActionHandlerGUIController : MonoBehaviour
 
         if (isSwitching)
         {
-            actionHandlerGUI.FadeIn();
+            actionHandlerGUI.FadeOut();
         }
     }
 
@@ -166,11 +166,11 @@ public class ActionHandlerGUIController : MonoBehaviour
 
         if (isSwitching)
         {
-            actionHandlerGUI.FadeIn();
+            actionHandlerGUI.FadeOut();
         }
         else
         {
-            actionHandlerGUI.FadeOut();
+            actionHandlerGUI.FadeIn();
         }
     }
 

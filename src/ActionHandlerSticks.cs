@@ -132,9 +132,9 @@ public class ActionHandlerSticks : MonoBehaviour
     }
 
     /// <summary>
-    /// Despite the name, this fades the sticks and centre out to transparent.
+    /// Fades the sticks and centre out to transparent.
     /// </summary>
-    public void FadeIn(float time)
+    public void FadeOut(float time)
     {
         foreach (var item in sticks)
         {
@@ -149,9 +149,9 @@ public class ActionHandlerSticks : MonoBehaviour
     }
 
     /// <summary>
-    /// Despite the name, this fades the sticks and centre back in to full opacity.
+    /// Fades the sticks and centre back in to full opacity.
     /// </summary>
-    public void FadeOut(float time)
+    public void FadeIn(float time)
     {
         foreach (var item in sticks)
         {

@@ -7,8 +7,7 @@ using UnityEngine.UI;
 
 
 /// <summary>
-/// Base for fading UI windows. Here FadeOut means fading to visible and FadeIn means fading to
-/// hidden, the reverse of the usual naming.
+/// Base for fading UI windows: FadeIn shows them, FadeOut hides them.
 /// </summary>
 public class BaseGUIControl : MonoBehaviour
 {
@@ -94,19 +93,19 @@ public class BaseGUIControl : MonoBehaviour
     public virtual void Activate(bool isImmediately = false, Action callback = null)
     {
         showEvent.SendEventImmediately();
-        FadeOut(isImmediately, callback);
+        FadeIn(isImmediately, callback);
     }
 
     public virtual void Deactivate(bool isImmediately = false, Action callback = null)
     {
-        FadeIn(isImmediately, callback);
+        FadeOut(isImmediately, callback);
     }
 
-    public virtual void FadeOut(bool isImmediately = false, Action callback = null)
+    public virtual void FadeIn(bool isImmediately = false, Action callback = null)
     {
         // Input is blocked while fading. It is restored only when fully shown, so hidden windows
         // keep blocking nothing.
-        fadeInTweener?.Kill();
+        fadeOutTweener?.Kill();
         DisableTouches();
         Action endAction = () =>
         {
@@ -120,14 +119,14 @@ public class BaseGUIControl : MonoBehaviour
         }
         else
         {
-            fadeOutTweener = ParentCanvasGroup.DOFade(1.0f, 0.5f);
-            fadeOutTweener.onComplete = () => { endAction(); };
+            fadeInTweener = ParentCanvasGroup.DOFade(1.0f, 0.5f);
+            fadeInTweener.onComplete = () => { endAction(); };
         }
     }
 
-    public virtual void FadeIn(bool isImmediately = false, Action callback = null)
+    public virtual void FadeOut(bool isImmediately = false, Action callback = null)
     {
-        fadeOutTweener?.Kill();
+        fadeInTweener?.Kill();
         DisableTouches();
         // Touches stay disabled after hiding.
         Action endAction = () => { callback?.Invoke(); };
@@ -138,19 +137,19 @@ public class BaseGUIControl : MonoBehaviour
         }
         else
         {
-            fadeInTweener = ParentCanvasGroup.DOFade(0, 0.5f);
-            fadeInTweener.onComplete = () => { endAction(); };
+            fadeOutTweener = ParentCanvasGroup.DOFade(0, 0.5f);
+            fadeOutTweener.onComplete = () => { endAction(); };
         }
     }
     private void EnableTouches()
     {
-        SwichTouchActivity(true);
+        SwitchTouchActivity(true);
     }
     private void DisableTouches()
     {
-        SwichTouchActivity(false);
+        SwitchTouchActivity(false);
     }
-    private void SwichTouchActivity(bool isEnable)
+    private void SwitchTouchActivity(bool isEnable)
     {
         ParentCanvasGroup.blocksRaycasts = isEnable;
         foreach (var additionalCanvas in additionalCanvasGroups)
