@@ -21,23 +21,23 @@ public class ActionHandlerItemInfo
 
     public void Rotate()
     {
-        firstBulletDirection = IncreaseDirection(firstBulletDirection);
-        secondBulletDirection = IncreaseDirection(secondBulletDirection);
+        firstBulletDirection = TurnClockwise(firstBulletDirection);
+        secondBulletDirection = TurnClockwise(secondBulletDirection);
     }
 
     /// <summary>
     /// Steps each direction down by one enum value, wrapping from 0 to Right, which assumes Right
     /// is the highest value.
     /// </summary>
-    private BulletDirection IncreaseDirection(BulletDirection bulletDirection)
+    private BulletDirection TurnClockwise(BulletDirection bulletDirection)
     {
-        BulletDirection increaseDirection;
+        BulletDirection turnedDirection;
 
         if ((int) bulletDirection - 1 >= 0)
-            increaseDirection = (BulletDirection) ((int) bulletDirection - 1);
+            turnedDirection = (BulletDirection) ((int) bulletDirection - 1);
         else
-            increaseDirection = BulletDirection.Right;
+            turnedDirection = BulletDirection.Right;
 
-        return increaseDirection;
+        return turnedDirection;
     }
 }

@@ -9,12 +9,12 @@ public class FieldPointsBuilder
     public FieldPoint FieldPoint => fieldPoint;
 
     private FieldPoint fieldPoint;
-    private List<FieldPoint> debugPoints;
+    private List<FieldPoint> fieldPoints;
     
-    public FieldPointsBuilder(List<FieldPoint> debugPoints, FieldPoint fieldPoint)
+    public FieldPointsBuilder(List<FieldPoint> fieldPoints, FieldPoint fieldPoint)
     {
         this.fieldPoint = fieldPoint;
-        this.debugPoints = debugPoints;
+        this.fieldPoints = fieldPoints;
     }
 
     public FieldPointsBuilder AtPosition(int x, int y)
@@ -30,18 +30,18 @@ public class FieldPointsBuilder
     /// </summary>
     public FieldPointsBuilder AddToListWithIndex(int index)
     {
-        if (index == debugPoints.Count)
+        if (index == fieldPoints.Count)
         {
             AddToListAtEnd();
             
             return this;
         }
         
-        debugPoints.Insert(index, fieldPoint);
+        fieldPoints.Insert(index, fieldPoint);
 
-        for (var i = index; i < debugPoints.Count; i++)
+        for (var i = index; i < fieldPoints.Count; i++)
         {
-            debugPoints[i].SetIndex(i);
+            fieldPoints[i].SetIndex(i);
         }
 
         return this;
@@ -49,8 +49,8 @@ public class FieldPointsBuilder
 
     public FieldPointsBuilder AddToListAtEnd()
     {
-        debugPoints.Add(fieldPoint);
-        fieldPoint.SetIndex(debugPoints.Count - 1);
+        fieldPoints.Add(fieldPoint);
+        fieldPoint.SetIndex(fieldPoints.Count - 1);
 
         return this;
     }

@@ -345,22 +345,22 @@ public class FieldPointsController : MonoBehaviour
     }
 
     /// <summary>
-    /// Snaps the start position to the grid and only creates a handler point when it lies on the
+    /// Snaps the start position to the grid and only creates a handler point when it lies off the
     /// outline; the callback gets Vector2.zero otherwise.
     /// </summary>
     private void ActionHandlersController_OnActionHandlerStartWork(Vector2 position, Action<bool, Vector2>  callback)
     {
         var nearestPoint = CalculateNearestPoint(position);
-        var isOnBorder = FieldPointsHelper.IsOnBorder(fieldPoints, nearestPoint.x, nearestPoint.y);
+        var isOffBorder = FieldPointsHelper.IsOffBorder(fieldPoints, nearestPoint.x, nearestPoint.y);
 
-        if (isOnBorder)
+        if (isOffBorder)
         {
             actionHandlerPoint = CreatePoint()
                 .AtPosition(nearestPoint.x, nearestPoint.y)
                 .FieldPoint;
         }
         
-        callback?.Invoke(isOnBorder,isOnBorder ? (Vector2)actionHandlerPoint.Transform.position: Vector2.zero);
+        callback?.Invoke(isOffBorder,isOffBorder ? (Vector2)actionHandlerPoint.Transform.position: Vector2.zero);
     }
     
     private void ActionHandlersController_OnBulletHitEdge(BulletDirection bulletDirection, Action<Vector2> appliedPositionCallback)

@@ -14,7 +14,7 @@ public static class FieldPointsHelper
     /// </summary>
     public static List<FieldPoint> RemoveUnusedPoints(List<FieldPoint> fieldPoints)
     {
-        var pointsToRemove = new List<FieldPoint>();
+        var remainingPoints = new List<FieldPoint>();
         for (int i = 0; i < fieldPoints.Count; i++)
         {
             var currentPoint = fieldPoints[i];
@@ -39,11 +39,11 @@ public static class FieldPointsHelper
             }
             if (removeCurrent)
             {
-                pointsToRemove.Add(currentPoint);
+                remainingPoints.Add(currentPoint);
             }
         }
-        UpdateIndexes(pointsToRemove);
-        return pointsToRemove;
+        UpdateIndexes(remainingPoints);
+        return remainingPoints;
     }
 
 
@@ -95,16 +95,16 @@ public static class FieldPointsHelper
 
 
     /// <summary>
-    /// Note the inverted result: this returns false when (x, y) lies on any axis-aligned edge, and
-    /// true when it lies on none.
+    /// Returns false when (x, y) lies on any axis-aligned edge of the ring, and true when it lies
+    /// on none.
     /// </summary>
-    public static bool IsOnBorder(List<FieldPoint> debugPoints, int x, int y)
+    public static bool IsOffBorder(List<FieldPoint> fieldPoints, int x, int y)
     {
-        for (int i = 0; i < debugPoints.Count; i++)
+        for (int i = 0; i < fieldPoints.Count; i++)
         {
-            var point = debugPoints[i];
+            var point = fieldPoints[i];
             // The last point links back to the first, which closes the ring.
-            var nextPoint = i == debugPoints.Count - 1 ? debugPoints[0] : debugPoints[i + 1];
+            var nextPoint = i == fieldPoints.Count - 1 ? fieldPoints[0] : fieldPoints[i + 1];
             if (point.X == nextPoint.X && point.X == x && CheckIsInVerticalLine(point.Y, nextPoint.Y, y))
             {
                 return false;
@@ -183,14 +183,14 @@ public static class FieldPointsHelper
     /// spans the wrap from the last index to 0, insertion happens after the last index, at the end
     /// of the list.
     /// </summary>
-    public static int GetInsertIndex(List<FieldPoint> debugPoints, FieldPoint first, FieldPoint second)
+    public static int GetInsertIndex(List<FieldPoint> fieldPoints, FieldPoint first, FieldPoint second)
     {
         int insertIndex;
-        if (first.Index == 0 && second.Index == debugPoints.Count - 1)
+        if (first.Index == 0 && second.Index == fieldPoints.Count - 1)
         {
             insertIndex = second.Index;
         }
-        else if (second.Index == 0 && first.Index == debugPoints.Count - 1)
+        else if (second.Index == 0 && first.Index == fieldPoints.Count - 1)
         {
             insertIndex = first.Index;
         }

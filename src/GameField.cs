@@ -40,11 +40,11 @@ public class GameField : MonoBehaviour
         InitSizes();
     }
 
-    public void Triangulate(List<FieldPoint> debugPoints)
+    public void Triangulate(List<FieldPoint> fieldPoints)
     {
         // Triangulated from world positions, but vertices come from local positions, so point
         // order must match the indices.
-        var triangleList = TriangulateHelper.TriangulateConcavePolygon(debugPoints.Select(x => x.Transform.position).ToList());
+        var triangleList = TriangulateHelper.TriangulateConcavePolygon(fieldPoints.Select(x => x.Transform.position).ToList());
         Sprite mySprite = spriteRenderer.sprite;
 
         triangles = new ushort[triangleList.Count * 3];
@@ -62,7 +62,7 @@ public class GameField : MonoBehaviour
         // Local coordinates are shifted from centre origin to the lower-left corner, then scaled
         // to pixels; e.g. size 10 by 10 at 100 PPU maps local (-5, -5) to (0, 0) and (5, 5) to
         // (1000, 1000).
-        vertices = debugPoints.Select(x => new Vector2((x.Transform.localPosition.x + GameFieldMeasures.Size.x / 2) * PPU,
+        vertices = fieldPoints.Select(x => new Vector2((x.Transform.localPosition.x + GameFieldMeasures.Size.x / 2) * PPU,
             (x.Transform.localPosition.y + GameFieldMeasures.Size.y / 2) * PPU)).ToArray();
 
         // Sprite geometry, listeners and the collider all receive the same arrays.

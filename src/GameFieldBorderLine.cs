@@ -125,7 +125,7 @@ public class GameFieldBorderLine : MonoBehaviour
                 }
                 // The offset side flips with the turn direction, so the band stays on a consistent
                 // side of the outline both for convex and for concave corners.
-                isInvert = IsClockWise(lastDirection, nextDirection) ? isInvert : !isInvert;
+                isInvert = IsCounterClockWise(lastDirection, nextDirection) ? isInvert : !isInvert;
                 float firstShift, secondShift;
                 if (isInvert)
                 {
@@ -181,9 +181,9 @@ public class GameFieldBorderLine : MonoBehaviour
 
 
     /// <summary>
-    /// Names are reversed relative to the result: the four clockwise turns return false.
+    /// The four clockwise turns return false.
     /// </summary>
-    private bool IsClockWise(BulletDirection directionFirst, BulletDirection directionSecond)
+    private bool IsCounterClockWise(BulletDirection directionFirst, BulletDirection directionSecond)
     {
         if (
             (directionFirst == BulletDirection.Up && directionSecond == BulletDirection.Right) ||

@@ -27,7 +27,7 @@ public class GameFieldCamera: MonoBehaviour
     /// </summary>
     private void FitCamera()
     {
-        var unitsPerPixel = (float)Screen.height / Screen.width;
-        targetCamera.orthographicSize = targetSize * unitsPerPixel / targetAspect;
+        var heightPerWidth = (float)Screen.height / Screen.width;
+        targetCamera.orthographicSize = targetSize * heightPerWidth / targetAspect;
     }
 }

@@ -30,9 +30,9 @@ public class ProgressChecker
 
     private void Field_OnPointsUpdated(List<FieldPoint> fieldPoints)
     {
-        var score = FieldPointsHelper.GetSquareAreaOfPolygon(fieldPoints);
+        var currentSquare = FieldPointsHelper.GetSquareAreaOfPolygon(fieldPoints);
         // Example: start 100, target 25, current area 40 gives (100 - 40) / 75 = 0.8.
-        var progress = (startSquare - score) / (startSquare - targetSquare);
+        var progress = (startSquare - currentSquare) / (startSquare - targetSquare);
         OnProgressUpdated(Mathf.Clamp01(progress));
         // Progress is not clamped for this test. The handler unsubscribes after firing, so
         // OnComplete fires only once per instance.

@@ -41,9 +41,9 @@ namespace Tests
         [InlineData(3, 0, false)]  // on the bottom edge
         [InlineData(0, 2, false)]  // on the closing edge from the last point to the first
         [InlineData(2, 3, false)]  // on an inner edge
-        public void IsOnBorderIsFalseOnlyOnAnEdge(int x, int y, bool expected)
+        public void IsOffBorderIsFalseOnlyOnAnEdge(int x, int y, bool expected)
         {
-            Assert.Equal(expected, FieldPointsHelper.IsOnBorder(LShape(), x, y));
+            Assert.Equal(expected, FieldPointsHelper.IsOffBorder(LShape(), x, y));
         }
 
         [Theory]
