@@ -158,7 +158,7 @@ namespace Example
 
             var isPlaced = false;
             Action<Vector2> onPlaced = _ => isPlaced = true;
-            ActionHandlerGUIController.OnActionHandlerSuccesPlaced += onPlaced;
+            ActionHandlerGUIController.OnActionHandlerSuccessPlaced += onPlaced;
             Input.SetPointer(true, start);
             Engine.Step();
             for (var i = 1; i <= DragFrames; i++)
@@ -170,7 +170,7 @@ namespace Example
             Engine.Step();
             for (var waited = 0f; !isPlaced && waited < PlacementWait; waited += Engine.DefaultFrameTime)
                 Engine.Step();
-            ActionHandlerGUIController.OnActionHandlerSuccesPlaced -= onPlaced;
+            ActionHandlerGUIController.OnActionHandlerSuccessPlaced -= onPlaced;
             output(isPlaced ? $"drag: handler placed at {Pixel(target)}" : "drag: placement refused, the handler went back");
         }
 

@@ -84,7 +84,7 @@ public class ActionHandler : MonoBehaviour
     /// <param name="bulletVelocity">Velocity of the bullets.</param>
     public void ShootBullets(float bulletVelocity)
     {
-        tapticEngine.PlayVibartionAndroid(millisecondsVibrationForAndroid);
+        tapticEngine.PlayVibrationAndroid(millisecondsVibrationForAndroid);
 
         var firstBullet = Instantiate(actionBulletPrefab, transform);
         firstBullet.Init(settings.ActionBulletSettings);

@@ -8,7 +8,7 @@ using UnityEngine;
 public class ActionHandlerGUIController : MonoBehaviour
 {
     public static event Action<Vector2, ActionHandlerItemInfo, Action<bool, Vector2>> OnActionHandlerTryToPlace;
-    public static event Action<Vector2> OnActionHandlerSuccesPlaced;
+    public static event Action<Vector2> OnActionHandlerSuccessPlaced;
 
     [SerializeField] private ActionHandlerGUI actionHandlerGUIPrefab;
     [SerializeField] private RectTransform handlerStartPlace;
@@ -114,7 +114,7 @@ public class ActionHandlerGUIController : MonoBehaviour
         handler.transform.position = appliedScreenPosition;
         handler.Place(() =>
         {
-            OnActionHandlerSuccesPlaced?.Invoke(appliedScreenPosition);
+            OnActionHandlerSuccessPlaced?.Invoke(appliedScreenPosition);
             DropHandler();
         });
     }

@@ -103,16 +103,16 @@ public class ActionHandlersController : MonoBehaviour
     {
         ActionHandlerGUIController.OnActionHandlerTryToPlace +=
             ActionHandlerGuiController_OnActionHandlerTryToPlace;
-        ActionHandlerGUIController.OnActionHandlerSuccesPlaced +=
-            ActionHandlerGuiController_OnActionHandlerSuccesPlaced;
+        ActionHandlerGUIController.OnActionHandlerSuccessPlaced +=
+            ActionHandlerGuiController_OnActionHandlerSuccessPlaced;
     }
 
     private void OnDisable()
     {
         ActionHandlerGUIController.OnActionHandlerTryToPlace -=
             ActionHandlerGuiController_OnActionHandlerTryToPlace;
-        ActionHandlerGUIController.OnActionHandlerSuccesPlaced -=
-            ActionHandlerGuiController_OnActionHandlerSuccesPlaced;
+        ActionHandlerGUIController.OnActionHandlerSuccessPlaced -=
+            ActionHandlerGuiController_OnActionHandlerSuccessPlaced;
     }
 
     /// <summary>
@@ -217,7 +217,7 @@ public class ActionHandlersController : MonoBehaviour
         HandleTouchEnd(position, callback);
     }
 
-    private void ActionHandlerGuiController_OnActionHandlerSuccesPlaced(Vector2 appliedScreenPosition)
+    private void ActionHandlerGuiController_OnActionHandlerSuccessPlaced(Vector2 appliedScreenPosition)
     {
         // Created only once the UI confirms placement; the state change to Shooting then
         // initialises it and fires.

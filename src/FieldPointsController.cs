@@ -132,13 +132,13 @@ public class FieldPointsController : MonoBehaviour
         {
             // Offset from the scale centre times (scaleFactor - 1), plus deltaShift, moves the
             // enemy as if the field were scaled around that centre.
-            var enemyScalePositonDistance = (new Vector2(enemy.transform.position.x, enemy.transform.position.y) -
+            var enemyScalePositionDistance = (new Vector2(enemy.transform.position.x, enemy.transform.position.y) -
                 centerShift - new Vector2(transform.position.x, transform.position.y)) * (scaleFactor - 1);
-            enemyScalePositonDistance += deltaShift;
+            enemyScalePositionDistance += deltaShift;
 
             var position =
                 FieldPointsHelper.ClampPositionInBounds(
-                    enemy.transform.position + new Vector3(enemyScalePositonDistance.x,enemyScalePositonDistance.y), gameField.GameFieldMeasures);
+                    enemy.transform.position + new Vector3(enemyScalePositionDistance.x,enemyScalePositionDistance.y), gameField.GameFieldMeasures);
             enemy.transform.DOMove(position, scaleTime).SetEase(scaleEase);
         }
     }
@@ -297,11 +297,11 @@ public class FieldPointsController : MonoBehaviour
         var smallestPolygon = firstPolygonArea <= secondPolygonArea ? firstPolygon : secondPolygon;
         var greaterPolygon = firstPolygonArea > secondPolygonArea ? firstPolygon : secondPolygon;
 
-        var countEnemiesInSmallestPolygonCount = GetCountEnemiesInPolygon(smallestPolygon);
+        var countEnemiesInSmallestPolygon = GetCountEnemiesInPolygon(smallestPolygon);
 
         // The smaller side is removed unless it holds more than half the enemies; then the larger
         // side is removed.
-        if (enemiesController.Enemies.Count - countEnemiesInSmallestPolygonCount < countEnemiesInSmallestPolygonCount)
+        if (enemiesController.Enemies.Count - countEnemiesInSmallestPolygon < countEnemiesInSmallestPolygon)
         {
             Swap(ref smallestPolygon, ref greaterPolygon);
         }

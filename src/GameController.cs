@@ -57,7 +57,7 @@ public class GameController : MonoBehaviour
             {
                 if (value == GameState.GameOver)
                 {
-                    tapticEngine.PlayVibartionAndroid(millisecondsVibrationForAndroid);
+                    tapticEngine.PlayVibrationAndroid(millisecondsVibrationForAndroid);
                     gameOverEvent.SendEventImmediately();
                 }
                 else

@@ -22,9 +22,9 @@ public class GameFieldCollider : MonoBehaviour
         var index = 0;
         for (var i = 0; i < triangles.Length; i += 3)
         {
-            var vertexRed = GetScaletCenteredVector(vertices[triangles[i]]);
-            var vertexGreen = GetScaletCenteredVector(vertices[triangles[i + 1]]);
-            var vertexBlue = GetScaletCenteredVector(vertices[triangles[i + 2]]);
+            var vertexRed = GetScaledCenteredVector(vertices[triangles[i]]);
+            var vertexGreen = GetScaledCenteredVector(vertices[triangles[i + 1]]);
+            var vertexBlue = GetScaledCenteredVector(vertices[triangles[i + 2]]);
 
             // Grows pathCount one step at a time; setting it to 1 drops the paths of an earlier,
             // larger mesh.
@@ -38,7 +38,7 @@ public class GameFieldCollider : MonoBehaviour
     /// Maps sprite pixel coordinates to local units around the centre, e.g. pixelSize 200x200, PPU
     /// 100: (150,50) gives (0.5,-0.5).
     /// </summary>
-    private Vector2 GetScaletCenteredVector(Vector2 source)
+    private Vector2 GetScaledCenteredVector(Vector2 source)
     {
         return (source - pixelSize / 2) / PPU;
     }

@@ -32,15 +32,15 @@ public class GameFieldEdgeCollider : MonoBehaviour
     /// Treats the vertices as an ordered outline and repeats the first point at the end to close
     /// the edge loop.
     /// </summary>
-    private void GameField_OnGameFieldUpdate(Vector2[] verices, ushort[] triangles)
+    private void GameField_OnGameFieldUpdate(Vector2[] vertices, ushort[] triangles)
     {
-        var path = new Vector2[verices.Length + 1];
+        var path = new Vector2[vertices.Length + 1];
 
-        for(int i = 0; i < verices.Length; i++)
+        for(int i = 0; i < vertices.Length; i++)
         {
             // Same pixel-to-local mapping as GameFieldCollider: shift by half the pixel size, then
             // divide by PPU.
-            var vectorToPut = (verices[i] - gameField.PixelSize / 2) / gameField.PPU;
+            var vectorToPut = (vertices[i] - gameField.PixelSize / 2) / gameField.PPU;
             path[i] = vectorToPut;
         }
         path[path.Length - 1] = path[0];

@@ -20,7 +20,7 @@ namespace Tests
             StatisticsManager.IsVibrationEnabled = isEnabled;
             var engine = GameScene.Load(1).SceneContext.Container.Resolve<TapticEngine>();
 
-            engine.PlayVibartionAndroid(50);
+            engine.PlayVibrationAndroid(50);
             engine.PlayVibration(VibrationType.ImpactMedium);
 
             Assert.Equal(isEnabled, Logged("Vibration: vibrate 50 ms"));

@@ -11,13 +11,13 @@ namespace SharedModule.ApplicationUtils
     /// </summary>
     public static class CryptoManager
     {
-        private static readonly byte[] SAlt = Encoding.UTF8.GetBytes("SALT_PLACEHOLDER");
+        private static readonly byte[] SALT = Encoding.UTF8.GetBytes("SALT_PLACEHOLDER");
 
         public static byte[] EncryptString(string text, string password)
         {
             byte[] clearBytes = Encoding.UTF8.GetBytes(text);
 
-            var pdb = new Rfc2898DeriveBytes(password, SAlt);
+            var pdb = new Rfc2898DeriveBytes(password, SALT);
             // The first 32 derived bytes form the key and the next 16 form the IV. Decryption must
             // request them in the same order to get the same values.
             return Encrypt(clearBytes, pdb.GetBytes(32), pdb.GetBytes(16));
@@ -25,7 +25,7 @@ namespace SharedModule.ApplicationUtils
 
         public static string DecryptString(byte[] cipherTextBytes, string Password)
         {
-            var pdb = new Rfc2898DeriveBytes(Password, SAlt);
+            var pdb = new Rfc2898DeriveBytes(Password, SALT);
             
             // Wrong password or changed data makes the padding check fail when the stream is
             // closed, which throws instead of returning text.

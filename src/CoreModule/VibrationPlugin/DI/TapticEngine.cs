@@ -28,7 +28,7 @@ namespace CoreModule.VibrationPlugin.DI
         /// <summary>
         /// Plays a raw duration in milliseconds and skips the device flag check.
         /// </summary>
-        public void PlayVibartionAndroid(int millisecondsCount)
+        public void PlayVibrationAndroid(int millisecondsCount)
         {
             if (StatisticsManager.IsVibrationEnabled)
             {
