@@ -25,7 +25,7 @@ public class EnemyBall : MonoBehaviour
     {
         this.speed = speed;
         // Every ball starts moving straight up at the given speed.
-        enemyRigitbody.velocity = (new Vector2(0, 1)).normalized * speed;
+        enemyRigitbody.velocity = Vector2.up * speed;
     }
 
     private void OnEnable()

@@ -335,7 +335,7 @@ public class FieldPointsController : MonoBehaviour
         int count = 0;
         foreach (EnemyBall enemyBall in enemiesController.Enemies)
         {
-            if (FieldPointsHelper.IsPointInPolygon(polygon, (Vector2)enemyBall.transform.position))
+            if (FieldPointsHelper.IsPointInPolygon(polygon, enemyBall.transform.position))
             {
                 count++;
             }

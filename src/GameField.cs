@@ -45,7 +45,6 @@ public class GameField : MonoBehaviour
         // Triangulated from world positions, but vertices come from local positions, so point
         // order must match the indices.
         var triangleList = TriangulateHelper.TriangulateConcavePolygon(fieldPoints.Select(x => x.Transform.position).ToList());
-        Sprite mySprite = spriteRenderer.sprite;
 
         triangles = new ushort[triangleList.Count * 3];
         var i = 0;
@@ -66,7 +65,7 @@ public class GameField : MonoBehaviour
             (x.Transform.localPosition.y + GameFieldMeasures.Size.y / 2) * PPU)).ToArray();
 
         // Sprite geometry, listeners and the collider all receive the same arrays.
-        mySprite.OverrideGeometry(vertices, triangles);
+        spriteRenderer.sprite.OverrideGeometry(vertices, triangles);
         OnGameFieldUpdate?.Invoke(vertices, triangles);
 
         gameFieldCollider.RebuildCollider(vertices, triangles);

@@ -58,7 +58,6 @@ public class GameFieldBorderLine : MonoBehaviour
         // that same list in the same order.
         var trianglesList = TriangulateHelper.TriangulateConcavePolygon(borderPositionsForBound);
 
-        var sprite = spriteRenderer.sprite;
         triangles = new ushort[trianglesList.Count * 3];
         var i = 0;
         foreach (var triangle in trianglesList)
@@ -77,7 +76,7 @@ public class GameFieldBorderLine : MonoBehaviour
         vertices = borderPositionsForBound.Select(x => new Vector2((x.x + gameField.GameFieldMeasures.Size.x / 2) * gameField.PPU + 100, 
             (x.y - deltaYposition + gameField.GameFieldMeasures.Size.y / 2) * gameField.PPU + 100)).ToArray();
 
-        sprite.OverrideGeometry(vertices, triangles);
+        spriteRenderer.sprite.OverrideGeometry(vertices, triangles);
     }
 
 

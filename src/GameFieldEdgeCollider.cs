@@ -40,8 +40,7 @@ public class GameFieldEdgeCollider : MonoBehaviour
         {
             // Same pixel-to-local mapping as GameFieldCollider: shift by half the pixel size, then
             // divide by PPU.
-            var vectorToPut = (vertices[i] - gameField.PixelSize / 2) / gameField.PPU;
-            path[i] = vectorToPut;
+            path[i] = (vertices[i] - gameField.PixelSize / 2) / gameField.PPU;
         }
         path[path.Length - 1] = path[0];
 

@@ -19,9 +19,7 @@ namespace CoreModule.VibrationPlugin.Example
         {
             Rect rect = new Rect(rectX, rectY, rectWidth, rectHeight);
             string text = (LLVibrationManager.IsVibrationAvailable(vibrationType) ? "+ " : "- ") + vibrationType.ToString();
-            bool button = GUI.Button(rect, text);
-
-            if (button) 
+            if (GUI.Button(rect, text)) 
             {
                 LLVibrationManager.PlayVibration(vibrationType);
             }
