@@ -85,13 +85,7 @@ public class FieldPoint: MonoBehaviour
 
     public Vector2 GetLocalGridPosition(Vector2 localPosition)
     {
-        var xPosition = Mathf.RoundToInt((localPosition.x - gameFieldMeasures.LeftDown.x) / gridStep);
-        var yPosition = Mathf.RoundToInt((localPosition.y - gameFieldMeasures.LeftDown.y) / gridStep);
-        
-        x = xPosition;
-        y = yPosition;
- 
-        return gameFieldMeasures.LeftDown + new Vector2(xPosition * gridStep, yPosition * gridStep);
+        return GetGridPosition(localPosition);
     }
 
     /// <summary>
